@@ -31,4 +31,14 @@ namespace DevExpressContrib.Core.Interface {
     public enum AppCommon { ThisApplication, AllApplications }
 
     public enum UserMachine { CurrentUser, LocalMachine }
+
+    /// <summary>
+    /// The SMTP server a report is sent through; no user name means sending without signing in.
+    /// </summary>
+    public class EmailConnectionInformation {
+        public string Host { get; set; }
+        public string Password { get; set; }
+        public int Port { get; set; }
+        public string Username { get; set; }
+    }
 }
