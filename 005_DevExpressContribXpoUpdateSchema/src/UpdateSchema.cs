@@ -270,7 +270,7 @@ namespace DevExpressContrib.Xpo.UpdateSchema {
                 var ignoreTruncationSpecified =
                     (UpdateSchemaIgnoreConditionsHelper.
                         ContainsIgnoreCondition(updateItem.IgnoreConditions,
-                            UpdateSchemaIgnoreConditions.StringColumnTruncation));
+                            UpdateSchemaIgnoreConditions.TruncateString));
 
                 // A refused shrink returns false without logging an error, so it aborts the phase
                 // only when AbortUpdateWithFirstError is set.

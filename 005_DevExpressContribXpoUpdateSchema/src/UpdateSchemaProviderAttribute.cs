@@ -1,7 +1,6 @@
 using System;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
-using DevExpress.Xpo.DB.Exceptions;
 using DevExpress.Xpo.Exceptions;
 using DevExpressContrib.Xpo.UpdateSchema.Interface;
 
