@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using System.Drawing;
 using DevExpress.XtraEditors.DXErrorProvider;
-using DevExpress.XtraEditors.ViewInfo;
 using DevExpressContrib.Core.Interface;
 
 namespace DevExpressContrib.Core.Ux {
