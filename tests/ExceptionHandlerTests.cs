@@ -114,6 +114,16 @@ namespace DevExpressContrib.Tests {
         }
 
         [Fact]
+        public void EmailRulePassesAWellFormedAddressOrAnEmptyBox() {
+            var rule = new EmailValidationRule(new DefaultServicesHelper());
+
+            Assert.False(string.IsNullOrEmpty(rule.ErrorText));
+            Assert.True(rule.Validate(null, "user@example.com"));
+            Assert.True(rule.Validate(null, string.Empty));
+            Assert.False(rule.Validate(null, "user@"));
+        }
+
+        [Fact]
         public void DetailsNameTheProductAndEachException() {
             string details = new DxExceptionHandler { ProductName = "Test Product" }
                 .ExceptionDetails(new InvalidOperationException("Outer failure", new ArgumentException("Inner failure")));
