@@ -1,5 +1,6 @@
 using System;
 using DevExpress.Xpo;
+using DevExpressContrib.Xpo.UpdateSchema.Interface;
 
 namespace DevExpressContrib.Tests {
     public class SchemaVersionRecord : XPObject {
@@ -10,6 +11,20 @@ namespace DevExpressContrib.Tests {
 
     public class OwnTableItem : XPObject {
         public OwnTableItem(Session session) : base(session) { }
+        public string Name { get; set; }
+    }
+
+    public class SubItem : OwnTableItem {
+        public SubItem(Session session) : base(session) { }
+        [Size(20)]
+        public string Code { get; set; }
+        [NonPersistent]
+        public string Display { get { return Code; } }
+    }
+
+    public class RenamedItem : XPObject {
+        public RenamedItem(Session session) : base(session) { }
+        [RenameColumn("FullName")]
         public string Name { get; set; }
     }
 

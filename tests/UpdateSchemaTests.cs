@@ -1,18 +1,64 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using DevExpress.Xpo.Exceptions;
 using DevExpressContrib.Core;
+using DevExpressContrib.Core.Interface;
 using DevExpressContrib.Xpo.UpdateSchema;
 using DevExpressContrib.Xpo.UpdateSchema.Interface;
 using Xunit;
 
 namespace DevExpressContrib.Tests {
+    /// <summary>
+    /// A provider of the tests' own, found through AdditionalProviderAssemblies: each column it is
+    /// asked about holds text of 50 characters, and an update of the kind that the connection
+    /// string names after "Fail=" throws.
+    /// </summary>
+    [UpdateSchemaProvider("TestProvider")]
+    public class TestUpdateSchemaProvider : BaseUpdateSchemaProvider, IUpdateSchemaProvider {
+        public TestUpdateSchemaProvider(string connectionString, IServicesHelper servicesHelper) : base(servicesHelper) {
+            ConnectionString = connectionString;
+        }
+
+        public int MaximumStringSize => 4000;
+        public string XpoProviderTypeString => "TestProvider";
+        public bool TableExists(string tableName) => true;
+        public bool ColumnExists(string tableName, string columnName) => true;
+        public bool ColumnHasForeignKeyRelationship(string tableName, string columnName) => false;
+        public bool ColumnHasIndex(string tableName, string columnName) => false;
+        public bool ColumnIsString(string tableName, string columnName) => false;
+        public bool ColumnStringValuesWillBeTruncated(string tableName, string columnName, int newSize) => false;
+        public bool DatabaseExists() => true;
+        public bool DeleteColumn(UpdateSchemaOrder order, UpdateItemInfo itemInfo) => Run(itemInfo);
+        public int GetStringColumnSize(string tableName, string columnName) => 50;
+        public bool ModifyStringColumnSize(UpdateSchemaOrder order, UpdateItemInfo itemInfo) => Run(itemInfo);
+        public void Open() { }
+        public bool RenameColumn(UpdateSchemaOrder order, UpdateItemInfo itemInfo) => Run(itemInfo);
+        public void Dispose() { }
+
+        private bool Run(UpdateItemInfo itemInfo) {
+            if (ConnectionString.Contains("Fail=" + itemInfo.UpdateSchemaType)) {
+                throw new InvalidOperationException("The test store refused the update.");
+            }
+            return true;
+        }
+    }
+
     public class UpdateSchemaTests {
+        private static string[] LogMessages(UpdateSchema update) {
+            string file = Path.GetTempFileName();
+            update.SaveLog(file);
+            var log = new DataSet();
+            log.ReadXml(file);
+            File.Delete(file);
+            return log.Tables["UpdateSchemaLogEntry"].Rows.Cast<DataRow>().Select(row => (string)row["Message"]).ToArray();
+        }
+
         private static DataTable Table(string[] columns, params object[][] rows) {
             var table = new DataTable();
             foreach (string column in columns) {
@@ -101,9 +147,10 @@ namespace DevExpressContrib.Tests {
         [Fact]
         public void LinqHelperReadsTableIndexAndKeySchemas() {
             DataTable tables = Table(new[] { "TABLE_NAME" }, new object[] { "Customer" }, new object[] { "Orders" });
-            DataTable indexes = Table(new[] { "TABLE_NAME", "COLUMN_NAME" }, new object[] { "Customer", "Name" });
+            DataTable indexes = Table(new[] { "TABLE_NAME", "COLUMN_NAME" }, new object[] { "Customer", "Name" }, new object[] { "Customer", "Name" });
             DataTable keys = Table(new[] { "PKTABLE_NAME", "PKCOLUMN_NAME", "FKTABLE_NAME", "FKCOLUMN_NAME" },
-                new object[] { "Customer", "Oid", "Orders", "Customer" });
+                new object[] { "Customer", "Oid", "Orders", "Customer" },
+                new object[] { "Customer", "Oid", "Invoices", "Customer" });
 
             Assert.True(ProviderLinqHelper.TableExists("ORDERS", tables));
             Assert.False(ProviderLinqHelper.TableExists("Missing", tables));
@@ -143,25 +190,47 @@ namespace DevExpressContrib.Tests {
         }
 
         [Fact]
-        public void UpdateOnSqlServerWithoutADatabaseReachesTheXpoUpdate() {
+        public void UpdateOnAnUnreachableSqlServerFailsRatherThanFindingNoDatabase() {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
-            string file = Path.GetTempFileName();
+            string connectionString = string.Format(
+                "XpoProvider=MSSqlServer;Data Source=127.0.0.1,{0};Initial Catalog=Sales;User ID=tester;Password=none;Connect Timeout=2", port);
 
-            using (var update = new UpdateSchema(string.Format(
-                "XpoProvider=MSSqlServer;Data Source=127.0.0.1,{0};Initial Catalog=Sales;User ID=tester;Password=none;Connect Timeout=2", port))) {
-                Assert.Throws<CannotFindAppropriateConnectionProviderException>(() => update.Update(typeof(OwnTableItem)));
-                Assert.Equal(0, update.ErrorCount);
-                update.SaveLog(file);
+            using (var update = new UpdateSchema(connectionString)) {
+                Assert.Throws<SqlException>(() => update.Update(typeof(OwnTableItem)));
+                Assert.Equal(new[] { "Schema update started.", "Provider: MSSqlServer." }, LogMessages(update));
             }
+            Assert.Throws<SqlException>(() => MSSqlUpdateSchemaProvider.DropDatabase(connectionString));
+        }
 
-            var log = new DataSet();
-            log.ReadXml(file);
-            File.Delete(file);
-            Assert.Equal(new[] { "Schema update started.", "Provider: MSSqlServer.", "XPO schema update started." },
-                log.Tables["UpdateSchemaLogEntry"].Rows.Cast<DataRow>().Select(row => row["Message"]));
+        [Fact]
+        public void UpdateItemsTakeEachPersistentColumnFromItsOwnTableAndShrinkOnlyWhenAllowed() {
+            using (var update = new UpdateSchema("XpoProvider=TestProvider")) {
+                update.AdditionalProviderAssemblies.Add(typeof(TestUpdateSchemaProvider).Assembly);
+                Assert.Throws<CannotFindAppropriateConnectionProviderException>(() => update.Update(new[] { typeof(OwnTableItem), typeof(SubItem) }));
+                Assert.Equal(new[] {
+                    "Schema update started.", "Provider: TestProvider.", "Retrieving the update items.",
+                    "Update item: Grow column OwnTableItem.Name to 100 characters.",
+                    "Update item: Shrink column SubItem.Code to 20 characters.",
+                    "This kind of update is not allowed: Shrink column SubItem.Code to 20 characters.",
+                    "XPO schema update started."
+                }, LogMessages(update));
+            }
+        }
+
+        [Fact]
+        public void AFailedRenameStopsTheUpdateBeforeTheXpoUpdateWhenAsked() {
+            using (var update = new UpdateSchema("XpoProvider=TestProvider;Fail=RenameColumn") { AbortUpdateWithFirstError = true }) {
+                update.AdditionalProviderAssemblies.Add(typeof(TestUpdateSchemaProvider).Assembly);
+                Assert.False(update.Update(typeof(RenamedItem)));
+                Assert.Equal(1, update.ErrorCount);
+                string[] messages = LogMessages(update);
+                Assert.Contains("Update failed: Rename column RenamedItem.FullName to RenamedItem.Name.", messages);
+                Assert.Equal("The updates were aborted after the first error.", messages[messages.Length - 2]);
+                Assert.DoesNotContain("XPO schema update started.", messages);
+            }
         }
 
         [Fact]

@@ -101,14 +101,16 @@ namespace DevExpressContrib.Core {
                 foreach (EmailAttachment attachment in attachments) {
                     mail.Attachments.Add(new Attachment(attachment.Value, attachment.Name, attachment.MimeEncoding));
                 }
-                SmtpClient smtpClient = new SmtpClient(emailConnection.Host, emailConnection.Port);
-                // Credentials are set only when a user name is given; otherwise the client sends
-                // without signing in.
-                if (!String.IsNullOrEmpty(emailConnection.Username)) {
-                    smtpClient.Credentials = new NetworkCredential(emailConnection.Username, emailConnection.Password);
+                // Disposing the client ends its session with QUIT and closes its connection.
+                using (SmtpClient smtpClient = new SmtpClient(emailConnection.Host, emailConnection.Port)) {
+                    // Credentials are set only when a user name is given; otherwise the client sends
+                    // without signing in.
+                    if (!String.IsNullOrEmpty(emailConnection.Username)) {
+                        smtpClient.Credentials = new NetworkCredential(emailConnection.Username, emailConnection.Password);
+                    }
+                    // Send is synchronous and lets SMTP failures propagate to the caller.
+                    smtpClient.Send(mail);
                 }
-                // Send is synchronous and lets SMTP failures propagate to the caller.
-                smtpClient.Send(mail);
             }
         }
     }

@@ -98,9 +98,8 @@ namespace DevExpressContrib.Core.Ux {
 		}
 
 		/// <summary>
-		/// This hides the base Dispose rather than overriding it. It runs only when called through
-		/// a DxThreadExceptionDialog reference; calls through Form or IDisposable skip the
-		/// screenshot disposal.
+		/// This hides the base Dispose rather than overriding it. Dispose(bool) releases the
+		/// screenshot as well, so calls through Form or IDisposable release it too.
 		/// </summary>
 		public new void Dispose() {
 			if (Screenshot != null)
@@ -124,6 +123,8 @@ namespace DevExpressContrib.Core.Ux {
 		protected override void Dispose(bool disposing) {
 			if (disposing && components != null)
 				components.Dispose();
+			if (disposing && Screenshot != null)
+				Screenshot.Dispose();
 			base.Dispose(disposing);
 		}
 

@@ -104,8 +104,8 @@ namespace DevExpressContrib.Xpo.UpdateSchema
 				}
 
 				// Comparison is case-insensitive, as is Access. With no tables in the database,
-				// allForeignKeys stays null and this line throws.
-				return allForeignKeys.AsEnumerable()
+				// allForeignKeys stays null and there is no relationship.
+				return allForeignKeys != null && allForeignKeys.AsEnumerable()
 					.Where(result => result.Field<string>("PK_TABLE_NAME").ToUpper().Equals(tableName.ToUpper()) && result.Field<string>("PK_COLUMN_NAME").ToUpper().Equals(columnName.ToUpper())
 						|| result.Field<string>("FK_TABLE_NAME").ToUpper().Equals(tableName.ToUpper()) && result.Field<string>("FK_COLUMN_NAME").ToUpper().Equals(columnName.ToUpper()))
 					.Count() >= 1;
@@ -350,14 +350,15 @@ namespace DevExpressContrib.Xpo.UpdateSchema
 
 						// The log entry is written even if the table or column was not found in
 						// the catalog.
-						InvokeMethod(adoConnection, "Close", null);
 						if (UpdateSchemaLogger != null)
 							UpdateSchemaLogger.Log(String.Format(ServicesHelper.GetString("UpdateItemSuccess"), updateItem.ToString()));
 					}
 					finally
 					{
-						// Setting the references to null only drops them; the COM objects are
-						// released when the runtime collects them.
+						// The connection is closed even when a call above throws, so it does not
+						// hold the database file. Setting the references to null only drops them;
+						// the COM objects are released when the runtime collects them.
+						InvokeMethod(adoConnection, "Close", null);
 						catalog = null;
 					}
 				}

@@ -24,7 +24,7 @@ namespace DevExpressContrib.Xpo.UpdateSchema
         /// The default supported update schema types.
         /// </summary>
         protected UpdateSchemaType DefaultSupportedUpdateSchemaTypes = UpdateSchemaType.GrowColumnStringLength | UpdateSchemaType.RenameColumn
-                             | UpdateSchemaType.DeleteColumn;
+                             | UpdateSchemaType.DeleteColumn | UpdateSchemaType.ShrinkColumnStringLength;
         /// <summary>
         /// Gets or sets the services helper.
         /// </summary>
@@ -46,7 +46,7 @@ namespace DevExpressContrib.Xpo.UpdateSchema
         /// <summary>
         /// Determines whether the specified <see cref="UpdateSchemaType"/> is supported.
         /// </summary>
-        /// <remarks>By default, UpdateSchemaType.GrowColumnStringLength, UpdateSchemaType.RenameColumn and UpdateSchemaType.DeleteColumn are supported.</remarks>
+        /// <remarks>By default, UpdateSchemaType.GrowColumnStringLength, UpdateSchemaType.RenameColumn, UpdateSchemaType.DeleteColumn and UpdateSchemaType.ShrinkColumnStringLength are supported.</remarks>
         /// <param name="updateSchemaType">Type of the update schema.</param>
         /// <returns>
         /// 	<c>true</c> if the specified update schema type is supported; otherwise, <c>false</c>.

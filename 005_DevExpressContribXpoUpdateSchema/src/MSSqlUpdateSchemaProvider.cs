@@ -40,7 +40,7 @@ namespace DevExpressContrib.Xpo.UpdateSchema {
 
         /// <summary>
         /// Runs sp_fkeys for every base table and merges the rows, so the cost grows with the
-        /// number of tables. Stays null if there are no tables.
+        /// number of tables. With no tables there is no relationship.
         /// </summary>
         public bool ColumnHasForeignKeyRelationship(string tableName, string columnName) {
             DataTable foreignKeys = null;
@@ -57,7 +57,7 @@ namespace DevExpressContrib.Xpo.UpdateSchema {
                         }
                     }
                 }
-                return ProviderLinqHelper.ColumnHasForeignKeyRelationship(tableName, columnName, foreignKeys);
+                return foreignKeys != null && ProviderLinqHelper.ColumnHasForeignKeyRelationship(tableName, columnName, foreignKeys);
             }
             finally {
                 if (foreignKeys != null) {
@@ -236,9 +236,6 @@ namespace DevExpressContrib.Xpo.UpdateSchema {
                         result = (int) cmd.ExecuteScalar();
                     }
                     return (result > 0);
-                }
-                catch (SqlException) {
-                    return false;
                 }
                 finally {
                     conn.Close();

@@ -21,14 +21,13 @@ namespace DevExpressContrib.Xpo.UpdateSchema
         /// <exception cref="Exception"/>
         public static bool ColumnExists(string tableName, string columnName, DataTable schema)
         {
-            // Names are compared case-insensitively by upper-casing both sides. A match must be
-            // exactly one row: zero rows, or two rows for the same table and column (for example
-            // in different schemas), both give false. A null TABLE_NAME or COLUMN_NAME cell
-            // throws.
+            // Names are compared case-insensitively by upper-casing both sides. Any matching row
+            // counts, so the same table and column in two schemas still gives true. A null
+            // TABLE_NAME or COLUMN_NAME cell throws.
             return schema.AsEnumerable().Where(
                 data => data.Field<string>("TABLE_NAME").ToUpper().Equals(tableName.ToUpper())
                         && data.Field<string>("COLUMN_NAME").ToUpper().Equals(columnName.ToUpper()
-                )).Count() == 1;
+                )).Count() > 0;
         }
 
         /// <summary>
@@ -42,16 +41,16 @@ namespace DevExpressContrib.Xpo.UpdateSchema
         /// </returns>
         public static bool ColumnHasForeignKeyRelationship(string tableName, string columnName, DataTable schema)
         {
-            // A row matches when the column is on either side of the key, primary or foreign. The
-            // result is true only when exactly one row matches, so a column that both holds a key
-            // and is referenced, or sits in two keys, gives false.
+            // A row matches when the column is on either side of the key, primary or foreign. Any
+            // matching row counts, so a column that both holds a key and is referenced, or sits in
+            // two keys, gives true.
             return schema.AsEnumerable().Where(
                 data => ((data.Field<string>("PKTABLE_NAME").ToUpper().Equals(tableName.ToUpper())
                         && data.Field<string>("PKCOLUMN_NAME").ToUpper().Equals(columnName.ToUpper()))
                         || (data.Field<string>("FKTABLE_NAME").ToUpper().Equals(tableName.ToUpper())
                         && data.Field<string>("FKCOLUMN_NAME").ToUpper().Equals(columnName.ToUpper()
                 ))))
-                .Count() == 1;
+                .Count() > 0;
         }
 
         /// <summary>
@@ -66,11 +65,11 @@ namespace DevExpressContrib.Xpo.UpdateSchema
         public static bool ColumnHasIndex(string tableName, string columnName, DataTable schema)
         {
             // Expects an index schema with one row per indexed column. A column in two indexes
-            // matches twice and gives false.
+            // matches twice and still gives true.
             return schema.AsEnumerable().Where(
                 data => data.Field<string>("TABLE_NAME").ToUpper().Equals(tableName.ToUpper())
                         && data.Field<string>("COLUMN_NAME").ToUpper().Equals(columnName.ToUpper()
-                )).Count() == 1;
+                )).Count() > 0;
         }
 
         /// <summary>
@@ -95,7 +94,7 @@ namespace DevExpressContrib.Xpo.UpdateSchema
                    data => data.Field<string>("TABLE_NAME").ToUpper().Equals(tableName.ToUpper())
                            && data.Field<string>("COLUMN_NAME").ToUpper().Equals(columnName.ToUpper())
                                && validDataTypes.ToList().Contains(data.Field<string>("DATA_TYPE").ToUpper())
-                           ).Count() == 1;
+                           ).Count() > 0;
         }
 
         /// <summary>
@@ -152,9 +151,8 @@ namespace DevExpressContrib.Xpo.UpdateSchema
         /// </returns>
         public static bool TableExists(string tableName, DataTable schema)
         {
-            // Needs exactly one matching row, so it expects a schema of tables, not of columns. In
-            // a column schema a table with two columns gives false.
-            return schema.AsEnumerable().Where(data => data.Field<string>("TABLE_NAME").ToUpper().Equals(tableName.ToUpper())).Count() == 1;
+            // Any matching row counts, so the same table in two schemas still gives true.
+            return schema.AsEnumerable().Where(data => data.Field<string>("TABLE_NAME").ToUpper().Equals(tableName.ToUpper())).Count() > 0;
         }
 
     }

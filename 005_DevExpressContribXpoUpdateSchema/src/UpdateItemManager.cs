@@ -114,6 +114,22 @@ namespace DevExpressContrib.Xpo.UpdateSchema
             return MapInheritanceType.OwnTable;
         }
 
+        /// <summary>
+        /// A member declared by a persistent base class is kept in that class's table, so only
+        /// members of the type itself and of its non-persistent bases belong to the type's table.
+        /// </summary>
+        private static bool IsInTableOf(Type type, MemberInfo member)
+        {
+            for (Type derivedType = type; derivedType != member.DeclaringType; derivedType = derivedType.BaseType)
+            {
+                if (IsPersistent(derivedType.BaseType))
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+
         private static bool IsPersistent(MemberInfo member)
         {
             NonPersistentAttribute attrNonPersistent = (NonPersistentAttribute)GetAttribute(member, typeof(NonPersistentAttribute));
@@ -135,10 +151,10 @@ namespace DevExpressContrib.Xpo.UpdateSchema
             foreach (MemberInfo memberItem in memberInfoItems)
             {
                 string columnName = GetColumnName(memberItem);
-                // The column is checked if either the member is a string or the provider reports
-                // the stored column as text. This also catches non-string members kept in text
-                // columns.
-                if (GetPropertyType(memberItem) == typeof(string) || updateSchemaProvider.ColumnIsString(tableName, columnName))
+                // A persistent column is checked if either the member is a string or the provider
+                // reports the stored column as text. This also catches non-string members kept in
+                // text columns.
+                if (columnName != null && (GetPropertyType(memberItem) == typeof(string) || updateSchemaProvider.ColumnIsString(tableName, columnName)))
                 {
                     int currentLength = updateSchemaProvider.GetStringColumnSize(tableName, columnName);
                     SizeAttribute attrColumnSize = (SizeAttribute)GetAttribute(memberItem, typeof(SizeAttribute));
@@ -249,11 +265,12 @@ namespace DevExpressContrib.Xpo.UpdateSchema
                             updateItems.Add(new UpdateItemInfo(UpdateSchemaType.DeleteColumn, tableName, deleteColumnAttribute.ColumnNameToDelete, deleteColumnAttribute.IgnoreConditions, servicesHelper));
                         }
 
-                        // Only public properties and fields are scanned, including inherited ones.
-                        PropertyInfo[] memberInfoItems = type.GetProperties();
+                        // Only public properties and fields are scanned, including those inherited
+                        // from non-persistent bases.
+                        PropertyInfo[] memberInfoItems = Array.FindAll(type.GetProperties(), member => IsInTableOf(type, member));
                         MemberInfo[] items = memberInfoItems;
                         RetrieveUpdateItems(updateSchemaProvider, items, tableName);
-                        FieldInfo[] fieldsInfoItems = type.GetFields();
+                        FieldInfo[] fieldsInfoItems = Array.FindAll(type.GetFields(), member => IsInTableOf(type, member));
                         MemberInfo[] items2 = fieldsInfoItems;
                         RetrieveUpdateItems(updateSchemaProvider, items2, tableName);
                     }

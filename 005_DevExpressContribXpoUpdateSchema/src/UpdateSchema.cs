@@ -161,18 +161,17 @@ namespace DevExpressContrib.Xpo.UpdateSchema {
 
                     RetrieveUpdateItems(assemblies, types, updateSchemaProvider);
 
-                    // Returns here without writing UpdateComplete and without recording the schema
-                    // version.
                     if (updateItems.Count == 0) {
-                        return XpoUpdateSchema(assemblies, types);
+                        result = XpoUpdateSchema(assemblies, types);
                     }
-
-                    // Order matters: renames run before the persistence layer update so it finds
-                    // the renamed column rather than adding a new one, while drops and resizes run
-                    // after it. Short-circuiting means a false result skips every later phase.
-                    result = UpdateItems(UpdateSchemaOrder.BeforeXpoSchemaUpdate, updateSchemaProvider) &&
-                             XpoUpdateSchema(assemblies, types) &&
-                             UpdateItems(UpdateSchemaOrder.AfterXpoSchemaUpdate, updateSchemaProvider);
+                    else {
+                        // Order matters: renames run before the persistence layer update so it finds
+                        // the renamed column rather than adding a new one, while drops and resizes run
+                        // after it. Short-circuiting means a false result skips every later phase.
+                        result = UpdateItems(UpdateSchemaOrder.BeforeXpoSchemaUpdate, updateSchemaProvider) &&
+                                 XpoUpdateSchema(assemblies, types) &&
+                                 UpdateItems(UpdateSchemaOrder.AfterXpoSchemaUpdate, updateSchemaProvider);
+                    }
                 }
                 else {
                     result = XpoUpdateSchema(assemblies, types);
@@ -203,8 +202,7 @@ namespace DevExpressContrib.Xpo.UpdateSchema {
         #region Private Methods
 
         /// <summary>
-        /// Returns true when the item is skipped or its exception is caught and logged; the error
-        /// then counts only through ErrorCount.
+        /// Returns true when the item is skipped, and false when its exception is caught and logged.
         /// </summary>
         private bool DeleteColumn(UpdateSchemaOrder order, UpdateItemInfo updateItem, IUpdateSchemaProvider updateSchemaProvider) {
             var result = true;
@@ -214,6 +212,7 @@ namespace DevExpressContrib.Xpo.UpdateSchema {
                 }
                 catch (Exception ex) {
                     LogException(updateItem, ex);
+                    result = false;
                 }
             }
             return result;
@@ -297,6 +296,7 @@ namespace DevExpressContrib.Xpo.UpdateSchema {
                     }
                     catch (Exception ex) {
                         LogException(updateItem, ex);
+                        result = false;
                     }
                 }
             }
@@ -311,6 +311,7 @@ namespace DevExpressContrib.Xpo.UpdateSchema {
                 }
                 catch (Exception ex) {
                     LogException(updateItem, ex);
+                    result = false;
                 }
             }
             return result;
@@ -385,23 +386,23 @@ namespace DevExpressContrib.Xpo.UpdateSchema {
                 if (!updateTypeAllowed) {
                     UpdateSchemaLogger.Log(string.Format(ServicesHelper.GetString("UpdateTypeIsNotAllowed"), updateItem));
                 }
+            }
 
-                // The ignore warnings are written only when the item is refused for some other
-                // reason.
-                if (ignoreIndexSpecified) {
-                    if (columnHasIndex) {
-                        UpdateSchemaLogger.Log(
-                            string.Format(ServicesHelper.GetString("AttemptingToIgnoreIndex"), updateItem),
-                            UpdateSchemaLogLevel.Warning);
-                    }
+            // The ignore warnings are written whenever the item asks to ignore an index or foreign
+            // key that the column has.
+            if (ignoreIndexSpecified) {
+                if (columnHasIndex) {
+                    UpdateSchemaLogger.Log(
+                        string.Format(ServicesHelper.GetString("AttemptingToIgnoreIndex"), updateItem),
+                        UpdateSchemaLogLevel.Warning);
                 }
+            }
 
-                if (ignoreForeignKeySpecified) {
-                    if (columnHasForeignKeyRelationship) {
-                        UpdateSchemaLogger.Log(
-                            string.Format(ServicesHelper.GetString("AttemptingToIgnoreForeignKey"), updateItem),
-                            UpdateSchemaLogLevel.Warning);
-                    }
+            if (ignoreForeignKeySpecified) {
+                if (columnHasForeignKeyRelationship) {
+                    UpdateSchemaLogger.Log(
+                        string.Format(ServicesHelper.GetString("AttemptingToIgnoreForeignKey"), updateItem),
+                        UpdateSchemaLogLevel.Warning);
                 }
             }
 

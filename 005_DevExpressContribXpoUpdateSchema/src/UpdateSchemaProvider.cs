@@ -10,7 +10,7 @@ namespace DevExpressContrib.Xpo.UpdateSchema
         /// <summary>
         /// A shrink column string length update schema
         /// </summary>
-        ShrinkColumnStringLength = 0,
+        ShrinkColumnStringLength = 1 << 3,
         /// <summary>
         /// A grow column string length update schema
         /// </summary>

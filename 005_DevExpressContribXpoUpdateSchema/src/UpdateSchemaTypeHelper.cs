@@ -1,8 +1,7 @@
 namespace DevExpressContrib.Xpo.UpdateSchema
 {
     /// <summary>
-    /// Since ShrinkColumnStringLength is 0, (list &amp; 0) == 0 always holds, so every list counts
-    /// as containing it.
+    /// Every UpdateSchemaType has its own bit, so a list contains a type only when that bit is set.
     /// </summary>
     public static class UpdateSchemaTypeHelper
     {

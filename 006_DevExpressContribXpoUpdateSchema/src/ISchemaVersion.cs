@@ -26,6 +26,7 @@ namespace DevExpressContrib.Xpo.UpdateSchema.Interface
     public abstract class SchemaVersionBase<T> : ISchemaVersion, IDisposable
     {
         private const string ClassDoesNotHaveAPropertyNamed = "{0} does not have a property named {1}.";
+        private IDataLayer ownDataLayer = null;
         private Session schemaSession = null;
 
         public SchemaVersionBase(IDataLayer dataLayer) : this() { this.DataLayer = dataLayer; }
@@ -71,6 +72,7 @@ namespace DevExpressContrib.Xpo.UpdateSchema.Interface
         public void Dispose()
         {
             if (this.schemaSession != null) { this.schemaSession.Dispose(); }
+            if (this.ownDataLayer != null) { this.ownDataLayer.Dispose(); }
         }
 
         /// <summary>
@@ -113,14 +115,14 @@ namespace DevExpressContrib.Xpo.UpdateSchema.Interface
 
         /// <summary>
         /// Falls back to the connection string only when no data layer was supplied, and never
-        /// auto-creates database objects.
+        /// auto-creates database objects. A data layer made here is released by Dispose.
         /// </summary>
         private IDataLayer GetDataLayer()
         {
             if (this.DataLayer == null)
             {
                 DevExpressContrib.Core.GuardAgainst.ValueIsNullOrEmpty(this.ConnectionString, "ConnectionString");
-                this.DataLayer = DevExpress.Xpo.XpoDefault.GetDataLayer(this.ConnectionString, DevExpress.Xpo.DB.AutoCreateOption.None);
+                this.DataLayer = this.ownDataLayer = DevExpress.Xpo.XpoDefault.GetDataLayer(this.ConnectionString, DevExpress.Xpo.DB.AutoCreateOption.None);
             }
             return this.DataLayer;
         }
