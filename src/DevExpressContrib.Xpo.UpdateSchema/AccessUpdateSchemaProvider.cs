@@ -472,8 +472,7 @@ namespace DevExpressContrib.Xpo.UpdateSchema
 				{
 					DataRow column = schemaTable.Rows[0];
 					// DATA_TYPE holds the OLE DB type code, whose values OleDbType mirrors.
-					OleDbType columnDataType = (OleDbType)column["DATA_TYPE"];
-					return columnDataType;
+					return (OleDbType)column["DATA_TYPE"];
 				}
 			}
 
@@ -524,8 +523,7 @@ namespace DevExpressContrib.Xpo.UpdateSchema
 		private DataTable TableNames()
 		{
 			// The fourth restriction, "TABLE", leaves out system tables and views.
-			DataTable result = connection.GetSchema("tables", new string[] { null, null, null, "TABLE" });
-			return result;
+			return connection.GetSchema("tables", new string[] { null, null, null, "TABLE" });
 		}
 
 		#endregion

@@ -204,7 +204,7 @@ namespace DevExpressContrib.Xpo.UpdateSchema {
                     // sp_rename takes the name as "table.column", so a dot or bracket in either
                     // name changes how it is parsed.
                     cmd.Parameters.AddWithValue("@objectName", string.Format("{0}.{1}", tableName, oldColumnName));
-                    cmd.Parameters.AddWithValue("@newName", (object) newColumnName ?? string.Empty);
+                    cmd.Parameters.AddWithValue("@newName", newColumnName ?? string.Empty);
                     cmd.ExecuteNonQuery();
 
                     if (UpdateSchemaLogger != null) {
@@ -232,7 +232,7 @@ namespace DevExpressContrib.Xpo.UpdateSchema {
                     string sqlTestDBexist = "SELECT Count(*) FROM sys.databases WHERE [name]=@databaseName";
                     int result;
                     using (var cmd = new SqlCommand(sqlTestDBexist, conn)) {
-                        cmd.Parameters.AddWithValue("@databaseName", (object) databaseName ?? string.Empty);
+                        cmd.Parameters.AddWithValue("@databaseName", databaseName ?? string.Empty);
                         result = (int) cmd.ExecuteScalar();
                     }
                     return (result > 0);

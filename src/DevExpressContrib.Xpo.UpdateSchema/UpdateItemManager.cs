@@ -181,11 +181,10 @@ namespace DevExpressContrib.Xpo.UpdateSchema
 
                 // Each RenameColumn attribute adds its own rename item, so several old names can
                 // map to one column.
-                object[] updateColumumnAttributes = memberItem.GetCustomAttributes(typeof(RenameColumnAttribute), true);
+                object[] renameColumnAttributes = memberItem.GetCustomAttributes(typeof(RenameColumnAttribute), true);
 
-                foreach (object updateColumumnAttribute in updateColumumnAttributes)
+                foreach (RenameColumnAttribute renameColumnAttribute in renameColumnAttributes)
                 {
-                    RenameColumnAttribute renameColumnAttribute = (RenameColumnAttribute)updateColumumnAttribute;
                     updateItems.Add(new UpdateItemInfo(UpdateSchemaType.RenameColumn, tableName, columnName, renameColumnAttribute.OldColumnName, renameColumnAttribute.IgnoreConditions, servicesHelper));
                 }
             }
@@ -257,22 +256,19 @@ namespace DevExpressContrib.Xpo.UpdateSchema
                     {
                         // Delete items are added before the column items, so they come first in
                         // the list for each type.
-                        object[] updateColumumnAttributes = type.GetCustomAttributes(typeof(DeleteColumnAttribute), true);
+                        object[] deleteColumnAttributes = type.GetCustomAttributes(typeof(DeleteColumnAttribute), true);
 
-                        foreach (object updateColumumnAttribute in updateColumumnAttributes)
+                        foreach (DeleteColumnAttribute deleteColumnAttribute in deleteColumnAttributes)
                         {
-                            DeleteColumnAttribute deleteColumnAttribute = (DeleteColumnAttribute)updateColumumnAttribute;
                             updateItems.Add(new UpdateItemInfo(UpdateSchemaType.DeleteColumn, tableName, deleteColumnAttribute.ColumnNameToDelete, deleteColumnAttribute.IgnoreConditions, servicesHelper));
                         }
 
                         // Only public properties and fields are scanned, including those inherited
                         // from non-persistent bases.
                         PropertyInfo[] memberInfoItems = Array.FindAll(type.GetProperties(), member => IsInTableOf(type, member));
-                        MemberInfo[] items = memberInfoItems;
-                        RetrieveUpdateItems(updateSchemaProvider, items, tableName);
+                        RetrieveUpdateItems(updateSchemaProvider, memberInfoItems, tableName);
                         FieldInfo[] fieldsInfoItems = Array.FindAll(type.GetFields(), member => IsInTableOf(type, member));
-                        MemberInfo[] items2 = fieldsInfoItems;
-                        RetrieveUpdateItems(updateSchemaProvider, items2, tableName);
+                        RetrieveUpdateItems(updateSchemaProvider, fieldsInfoItems, tableName);
                     }
                 }
             }

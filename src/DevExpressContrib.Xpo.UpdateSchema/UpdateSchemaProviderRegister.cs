@@ -65,7 +65,7 @@ namespace DevExpressContrib.Xpo.UpdateSchema
                         // providers.
                         if (availableProviders.ContainsKey(xpoTypeString) == false)
                         {
-                            availableProviders.Add((updateSchemaProviderAttributes[0] as UpdateSchemaProviderAttribute).XpoProviderTypeString.ToUpper(), type);
+                            availableProviders.Add(xpoTypeString, type);
                         }
                     }
                 }                
