@@ -130,8 +130,8 @@ namespace DevExpressContrib.Xpo.UpdateSchema.Interface
         private object GetPropertyValue(string propertyName, Type expectedType, object defaultReturnValue)
         {
             // All reads and writes share one cached session, released by Dispose.
-            Session metadataSesion = this.GetSession();
-            using (XPCollection collection = new XPCollection(metadataSesion, this.XpoObjectType))
+            Session metadataSession = this.GetSession();
+            using (XPCollection collection = new XPCollection(metadataSession, this.XpoObjectType))
             {
                 DevExpressContrib.Core.GuardAgainst.ValueIsGreaterThan(collection.Count, 1, "collection.Count");
                 if (collection.Count == 0) { return defaultReturnValue; }

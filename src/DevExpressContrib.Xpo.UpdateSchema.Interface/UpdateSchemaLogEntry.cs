@@ -41,7 +41,7 @@ namespace DevExpressContrib.Xpo.UpdateSchema.Interface
             set { base.SetPropertyValue<int>("Counter", ref this.counter, value); }
         }
 
-        [Size(0x400)]
+        [Size(1024)]
         public string ExceptionText
         {
             get { return this.exceptionText; }
@@ -74,7 +74,7 @@ namespace DevExpressContrib.Xpo.UpdateSchema.Interface
             set { base.SetPropertyValue<DateTime>("LogTime", ref this.logTime, value); }
         }
 
-        [Size(0x100)]
+        [Size(256)]
         public string Message
         {
             get { return this.message; }

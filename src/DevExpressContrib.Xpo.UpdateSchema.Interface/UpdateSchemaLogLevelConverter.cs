@@ -16,7 +16,7 @@ namespace DevExpressContrib.Xpo.UpdateSchema.Interface
         public override object ConvertFromStorageType(object value)
         {
             // Parsing ignores case; a null or unknown name throws.
-            return (UpdateSchemaLogLevel)Enum.Parse(typeof(UpdateSchemaLogLevel), value as string, true);
+            return Enum.Parse(typeof(UpdateSchemaLogLevel), value as string, true);
         }
 
         public override object ConvertToStorageType(object value) { return value.ToString(); }
